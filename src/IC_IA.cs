@@ -1,0 +1,349 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using System.Windows.Forms;
+using CustomClass;
+
+namespace Lib3
+{
+    public partial class IC_IA : System.Windows.Forms.Form
+    {
+        /// <summary>
+        /// Called when a pick is made in the lookup form hosted as the SHOW control. CTRL says
+        /// which field the pick fills. The lookup is closed only when a row is selected; otherwise
+        /// nothing happens and it stays open.
+        /// </summary>
+        public void DoubleClick_KeyPress(object sender)
+        {
+            System.Windows.Forms.Form SHOW = Controls["SHOW"] as System.Windows.Forms.Form;
+            var DGVX = sender as CustomDataGridView;
+            if (DGVX.SelectedRows.Count > 0)
+            {
+                DataGridViewRow row = DGVX.SelectedRows[0];
+                switch (CTRL)
+                {
+                    case CTRL_KEYPRESS.HD:
+                        {
+                            // Stores the index of the chosen header record in slot 27, then clicks
+                            // B_N, which reads that slot.
+                            CustomModule.ARR_INDEX[27] = CustomModule.INDEX_NUM("ame_ic_ia", Conversions.ToString(row.Cells[0].Value), "");
+                            B_N.PerformClick();
+                            SHOW.Close();
+                            break;
+                        }
+
+                    case CTRL_KEYPRESS.DT:
+                        {
+                            DataGridViewRow dtrow = DGV.Rows[DGV.CurrentCell.RowIndex];
+                            dtrow.Cells["Item Id"].Value = row.Cells[0].Value;
+                            dtrow.Cells["Item Name"].Value = row.Cells[1].Value;
+                            // The unit comes from the first element MyDefUomAndPrice returns, and
+                            // batch and location come from BatchLoc's first two elements. Both
+                            // calls assume those positions are present.
+                            var listItemPrice = MyDefUomAndPrice(Conversions.ToString(dtrow.Cells["Item Id"].Value), "");
+                            dtrow.Cells["Uom Id"].Value = RuntimeHelpers.GetObjectValue(listItemPrice[0]);
+                            var ary = BatchLoc(Conversions.ToString(dtrow.Cells["Item Id"].Value));
+                            dtrow.Cells["Batch No"].Value = ary[0];
+                            dtrow.Cells["Location Id"].Value = ary[1];
+                            // The first row has no row above it, so its class falls back to the
+                            // header class box. Later rows inherit the class of the row directly
+                            // above.
+                            if (dtrow.Index == 0)
+                            {
+                                // Class is filled only when empty, so a class the user has already
+                                // chosen is never overwritten.
+                                if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(dtrow.Cells["Class Id"].Value)), "", false) == 0)
+                                    dtrow.Cells["Class Id"].Value = T_CLA.Text.Trim();
+                            }
+                            else
+                            {
+                                var dtrower = DGV.Rows[DGV.CurrentCell.RowIndex - 1];
+                                if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(dtrow.Cells["Class Id"].Value)), "", false) == 0)
+                                    dtrow.Cells["Class Id"].Value = RuntimeHelpers.GetObjectValue(dtrower.Cells["Class Id"].Value);
+                                // Finds the last saved-style row whose column 6 is empty. Its
+                                // location is copied down only when this row has no location and
+                                // no batch of its own.
+                                var RW = (from r in DGV.Rows.Cast<DataGridViewRow>()
+                                          where !r.IsNewRow && Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells[6].Value)), "", false) == 0
+                                          select r).LastOrDefault();
+                                // The copy needs both location and batch empty, so a location
+                                // taken from BatchLoc is kept.
+                                if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(dtrow.Cells["Location Id"].Value)), "", false) == 0 && Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(dtrow.Cells["Batch No"].Value)), "", false) == 0 && !Information.IsNothing(RW))
+                                    dtrow.Cells["Location Id"].Value = RuntimeHelpers.GetObjectValue(RW.Cells["Location Id"].Value);
+                            }
+
+                            SHOW.Close();
+                            break;
+                        }
+
+                    case CTRL_KEYPRESS.TA:
+                        {
+                            T_CLA.Text = Conversions.ToString(row.Cells[0].Value);
+                            T_CLA_NAME.Text = Conversions.ToString(row.Cells[1].Value);
+                            SHOW.Close();
+                            break;
+                        }
+
+                    case CTRL_KEYPRESS.LO:
+                        {
+                            var drLoc = DGV.Rows[DGV.CurrentCell.RowIndex];
+                            drLoc.Cells["Location Id"].Value = RuntimeHelpers.GetObjectValue(row.Cells[0].Value);
+                            SHOW.Close();
+                            break;
+                        }
+
+                    case CTRL_KEYPRESS.CLASS:
+                        {
+                            var drClass = DGV.Rows[DGV.CurrentCell.RowIndex];
+                            drClass.Cells["Class Id"].Value = RuntimeHelpers.GetObjectValue(row.Cells[0].Value);
+                            SHOW.Close();
+                            break;
+                        }
+
+                    case CTRL_KEYPRESS.UOM:
+                        {
+                            var drUom = DGV.Rows[DGV.CurrentCell.RowIndex];
+                            drUom.Cells["Uom Id"].Value = RuntimeHelpers.GetObjectValue(row.Cells[0].Value);
+                            SHOW.Close();
+                            break;
+                        }
+
+                    case CTRL_KEYPRESS.LOT:
+                        {
+                            var drlot = DGV.Rows[DGV.CurrentCell.RowIndex];
+                            drlot.Cells["Lot"].Value = RuntimeHelpers.GetObjectValue(row.Cells[0].Value);
+                            drlot.Cells["Lot Number"].Value = RuntimeHelpers.GetObjectValue(row.Cells[1].Value);
+                            SHOW.Close();
+                            break;
+                        }
+                }
+            }
+        }
+
+        public void DGV_KeyDown(object sender, global::System.Windows.Forms.KeyEventArgs e)
+        {
+            Keys kc = e.KeyCode;
+            // F5 runs the same action as clicking the grid button.
+            if (kc == Keys.F5)
+            {
+                BTN_GRID.PerformClick();
+            }
+
+            else if (kc == Keys.Return)
+            {
+                string TX = C_TYPE.Text.Trim();
+                if (Operators.CompareString(TX, "inventory adjustment", false) == 0)
+                {
+                    // On Enter in column 7 or 8, and only for the inventory adjustment type, focus
+                    // jumps to the first cell of the last row, which starts the next entry.
+                    if (new[] { 7, 8 }.Contains(DGV.CurrentCell.ColumnIndex))
+                    {
+                        if (DGV.RowCount > 0)
+                            DGV.CurrentCell = DGV.Rows[DGV.RowCount - 1].Cells[0];
+                    }
+                }
+            }
+        }
+
+        public void DGV_CellEnter(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex != -1 && e.ColumnIndex != -1)
+            {
+                var r = DGV.Rows[e.RowIndex];
+                string Loc = CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells["Location Id"].Value));
+                string Item = CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells["Item Id"].Value));
+                string Uom = CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells["Uom Id"].Value));
+                // Stock on hand is reloaded on every cell entry, for the row's location, item and
+                // unit as they stand. Empty cells are passed as empty strings.
+                CustomModule.MyLoadQOH(Loc, Item, Uom, T_LOC, T_LOC_ALL, T_QOH, T_QOH_ALL);
+                int D = e.ColumnIndex;
+                if (D == 3)
+                {
+                    // Column 3 is editable, and shows the lookup button, only while column 6 is
+                    // empty. Once column 6 has a value, column 3 is locked.
+                    if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells[6].Value)), "", false) == 0)
+                    {
+                        DGV.Columns[3].ReadOnly = false;
+                        DGV.ShowButton = true;
+                    }
+                    else
+                    {
+                        DGV.Columns[3].ReadOnly = true;
+                        DGV.ShowButton = false;
+                    }
+                }
+                else
+                {
+                    // Every other column turns the button back on, undoing the hide set for column
+                    // 3.
+                    DGV.ShowButton = true;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Rebinding the button moves the click handler from the old instance to the new one.
+        /// Without the unhook, the old button would keep firing, and a plain assignment would leave
+        /// the new button without one.
+        /// </summary>
+        private System.Windows.Forms.Button BTN_GRID
+        {
+            get
+            {
+                return _BTN_GRID;
+            }
+
+            // Synchronized makes concurrent swaps of the button serialize, so the unhook and hook
+            // are not interleaved.
+            [System.Diagnostics.DebuggerNonUserCode()]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            set
+            {
+                var evn = new EventHandler(this.BTN_GRID_Click);
+                if (_BTN_GRID != null)
+                {
+                    _BTN_GRID.Click -= evn;
+                }
+
+                _BTN_GRID = value;
+                if (_BTN_GRID != null)
+                {
+                    _BTN_GRID.Click += evn;
+                }
+            }
+        }
+
+        private System.Windows.Forms.TextBox TXT_GRID
+        {
+            get
+            {
+                return _TXT_GRID;
+            }
+
+            [System.Diagnostics.DebuggerNonUserCode()]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            set
+            {
+                _TXT_GRID = value;
+            }
+        }
+
+        private System.Windows.Forms.TextBox T_CUR
+        {
+            get
+            {
+                return _T_CUR;
+            }
+
+            [System.Diagnostics.DebuggerNonUserCode()]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            set
+            {
+                _T_CUR = value;
+            }
+        }
+
+        public void IC_IA_Load(object sender, EventArgs e)
+        {
+            CustomModule.MyIcon(this);
+        }
+
+        public void DGV_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex != -1 && e.ColumnIndex != -1)
+            {
+                var r = DGV.Rows[e.RowIndex];
+                switch (e.ColumnIndex)
+                {
+                    // Clearing column 0 also clears column 1, so a name never stays behind without
+                    // its id.
+                    case 0:
+                        {
+                            if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells[e.ColumnIndex].Value)), "", false) == 0)
+                                r.Cells[1].Value = null;
+                            break;
+                        }
+
+                    // Clearing column 3 clears columns 10 and 11 as well.
+                    case 3:
+                        {
+                            if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells[e.ColumnIndex].Value)), "", false) == 0)
+                            {
+                                r.Cells[10].Value = null;
+                                r.Cells[11].Value = null;
+                            }
+
+                            break;
+                        }
+
+                    // Clearing column 6 clears column 3. That in turn raises this handler again
+                    // for column 3 and clears columns 10 and 11.
+                    case 6:
+                        {
+                            if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells[e.ColumnIndex].Value)), "", false) == 0)
+                                r.Cells[3].Value = null;
+                            break;
+                        }
+                }
+            }
+        }
+
+        public void DGV_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.ColumnIndex != -1 && e.RowIndex != -1)
+            {
+                string Lot;
+                var NameCol = DGV.Columns[e.ColumnIndex].Name;
+                if (Operators.CompareString(NameCol, "Lot Number", false) == 0)
+                {
+                    Lot = CustomModule.NullOK(RuntimeHelpers.GetObjectValue(DGV.Rows[e.RowIndex].Cells[e.ColumnIndex].Value));
+                    if (Operators.CompareString(Lot, "", false) != 0)
+                    {
+                        // The lot name is accepted only if a stored batch holds it for this row's
+                        // item and location. Change either cell afterwards and the lot is not
+                        // checked again until Lot Number is edited.
+                        DataTable dtLot = CustomModule.GetTable("ame_sys_lot T1 INNER JOIN ame_sl_ic_batch T2 ON T1.int_lotid = T2.int_lotid", "T1.int_lotid, T1.var_name", null, new object[] { "T1.var_name", "=", Lot, "AND", "T2.var_locid", "=",
+                        CustomModule.NullOK(RuntimeHelpers.GetObjectValue(DGV.Rows[e.RowIndex].Cells["Location Id"].Value)), "AND", "T2.var_itemid", "=",
+                        CustomModule.NullOK(RuntimeHelpers.GetObjectValue(DGV.Rows[e.RowIndex].Cells["Item Id"].Value)) }, null, null);
+                        if (dtLot.Rows.Count > 0)
+                        {
+                            // The first matching row wins. If several batches share the lot name,
+                            // the id stored is whichever the query returns first.
+                            DGV.Rows[e.RowIndex].Cells["Lot"].Value = dtLot.AsEnumerable().ElementAtOrDefault(0).ItemArray[0];
+                            DGV.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = dtLot.AsEnumerable().ElementAtOrDefault(0).ItemArray[1];
+                        }
+                        else
+                        {
+                            // An unmatched lot clears both the id and the typed name, so the row
+                            // never keeps a name without a lot id.
+                            DGV.Rows[e.RowIndex].Cells["Lot"].Value = null;
+                            DGV.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = null;
+                        }
+                    }
+                    else
+                    {
+                        // An emptied Lot Number also clears the hidden Lot id, keeping the two
+                        // cells in step.
+                        DGV.Rows[e.RowIndex].Cells["Lot"].Value = null;
+                    }
+                }
+                else if (Operators.CompareString(NameCol, "Quantity", false) == 0 || Operators.CompareString(NameCol, "Cost", false) == 0)
+                {
+                    var r = DGV.Rows[e.RowIndex];
+                    // Sign stripping applies only when the batch number reads as 0 or does not
+                    // parse (default 0). Rows with a nonzero batch keep the sign the user typed.
+                    if (CustomModule.ToDouble(RuntimeHelpers.GetObjectValue(r.Cells["Batch No"].Value), 0) == 0)
+                    {
+                        // The '-' is removed from the text before parsing, so -5 becomes 5. Every
+                        // minus sign is dropped, not only a leading one.
+                        r.Cells["Quantity"].Value = CustomModule.ToDouble(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells["Quantity"].Value)).Replace("-", ""), P_DEC_QTY_FUN);
+                        r.Cells["Cost"].Value = CustomModule.ToDouble(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells["Cost"].Value)).Replace("-", ""), P_DEC_COST_FUN);
+                    }
+                }
+            }
+        }
+    }
+}

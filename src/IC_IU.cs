@@ -1,0 +1,302 @@
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using CustomClass;
+
+
+namespace Lib3
+{
+    [DesignerGenerated()]
+    public partial class IC_IU : Form
+    {
+
+        internal virtual ToolStripMenuItem M_DELETE { get; set; }
+        internal virtual ToolStripMenuItem M_PRINT { get; set; }
+        internal virtual TextBox T_ID { get; set; }
+        
+        internal virtual ComboBox C_TYPE { get; set; }
+        
+        internal virtual TextBox T_REF { get; set; }
+        
+        internal virtual DateTimePicker D_DATE { get; set; }
+        
+        internal virtual TextBox T_REM { get; set; }
+         
+        internal virtual Label L_STATUS { get; set; }
+
+        public virtual Button B_N { get; set; }
+        
+        internal virtual ToolStripMenuItem M_SAVE { get; set; }
+        
+        internal virtual ToolStripMenuItem M_ATTACH { get; set; }
+
+        public virtual CustomClass.CustomDataGridView DGV { get; set; }
+        
+        internal virtual ToolStripMenuItem M_ACTION { get; set; }
+        
+        internal virtual ToolStripMenuItem M_ACTION_1 { get; set; }
+        
+        internal virtual ToolStripMenuItem M_ACTION_2 { get; set; }
+        
+        internal virtual ToolStripMenuItem M_COPY_1 { get; set; }
+        
+        internal virtual TextBox T_CLA_NAME { get; set; }
+                
+        internal virtual TextBox T_CLA { get; set; }
+        
+        internal virtual Label T_LOC { get; set; }
+
+        private TextBox T_CUR { get; set; }
+
+public void Click_Copy_From()
+{
+         string currentId = T_ID.Text.Trim();
+	// SHOW CHILD
+         DIALOG f = new DIALOG();
+         f.Pro_ProcedureName = "AME_PRO_DIALOG_IC_IU";
+         f.Pro_Param.Add("");
+
+         DataGridViewRow newDataRow;
+         if (f.ShowDialog() == DialogResult.OK)
+         {
+
+             // ADD NEW ITEM.
+             newDataRow = f.dgv.SelectedRows[0];
+
+                // The selected source record is loaded through the normal navigation path. The id
+                // typed earlier is then restored if it already exists; otherwise the form becomes
+                // a new record that carries the copied fields.
+                CustomModule.ARR_INDEX[24] = CustomModule.INDEX_NUM("ame_ic_iu", Conversions.ToString(newDataRow.Cells[0].Value), "");
+                B_N.PerformClick();
+                if (CustomModule.Exist("ame_ic_iu", "var_id", new object[] { "var_id", "=", currentId }, new string[] { "internal usage", currentId }))
+                {
+                    // When the earlier id already exists, M_SAVE is tagged "Save" and the id is
+                    // kept, so the next save writes the copied data onto that record instead of
+                    // creating a new one.
+                    M_SAVE.Tag = "Save";
+                    T_ID.Text = currentId;
+                }
+                else
+                {
+                    T_ID.Text = "***NEW***";
+                    M_SAVE.Tag = "";
+                }
+                CustomModule.ClearCtrl(new Control[] { L_STATUS });
+                // The position is reset to -1 after loading, so later navigation does not point
+                // back at the copied source record.
+                CustomModule.ARR_INDEX[24] = -1;
+                Enable(true);
+                // Menu actions that need a saved record stay disabled until the new record is
+                // saved.
+                CustomModule.EnableCtrl(false, new ToolStripMenuItem[] { M_DELETE, M_PRINT, M_COPY_1, M_ATTACH, M_ACTION, M_ACTION_1, M_ACTION_2 });
+            }
+         f = null;
+
+}
+
+        
+public void Click_Copy_To()
+{
+	 // This turns the loaded record into an unsaved copy in place. The grid and fields are kept,
+	 // and only the id, status and save mode are reset.
+	 T_ID.Text = "***NEW***";
+            M_SAVE.Tag = "";
+            CustomModule.ClearCtrl(new Control[] { L_STATUS });
+            CustomModule.ARR_INDEX[24] = -1;
+            Enable(true);
+            CustomModule.EnableCtrl(false, new ToolStripMenuItem[] { M_DELETE, M_PRINT, M_COPY_1, M_ATTACH, M_ACTION, M_ACTION_1, M_ACTION_2 });
+
+}
+
+        
+public void Click_Post()
+{
+	 try
+            {
+                // The Tag of M_ACTION_1 selects the mode. "POST" posts an open record, and any
+                // other value reposts an already posted one.
+                if (Operators.ConditionalCompareObjectEqual(M_ACTION_1.Tag, "POST", false))
+                {
+                     if (CustomModule.MyPermission(CustomModule.FrmRep.GSETUP, CustomModule.Permission.SubAdd, Strings.UCase(Name)))
+                            return;
+                        // Posting only proceeds when the record is still in "Open" status; a
+                        // record already posted falls through silently with no message.
+                        if (CustomModule.Exist("ame_ic_iu", "var_status", new object[] { "var_status", "=", "Open", "AND",  "var_id", "=", T_ID.Text.Trim() }, new string[0]))
+                        {
+                            if (CustomModule.SysLockPeriod("internal usage", T_ID.Text.Trim(), D_DATE.Value.Date))
+                            {
+                                return;
+                            }
+                            // ALLOW NEGATIVE
+                            string[] val;
+                            // The negative-stock function returns either an empty string, meaning
+                            // no issue, or "message;flag". A flag of "0" blocks the post outright,
+                            // and any other flag lets the user choose to continue. A result with
+                            // no ";" would make val[1] throw, which the outer catch reports as a
+                            // save error.
+                            string A_NEG = Conversions.ToString(CustomModule.GetFunction("AME_FUN_ITEM_NEG", new object[] { "P1", "IC-IU", "P2", T_ID.Text.Trim(), "P3", "USAGE_SAVE_POST" }));
+                            if (Operators.CompareString(A_NEG, "", false) != 0)
+                            {
+                                val = A_NEG.Split(Conversions.ToChar(";"));
+                                if (Operators.CompareString(val[1], "0", false) == 0)
+                                {
+                                    Interaction.MsgBox(val[0], MsgBoxStyle.Exclamation, CustomModule.AppMsg);
+                                    return;
+                                }
+                                else if (Interaction.MsgBox(val[0] + "Do you want to continue?", MsgBoxStyle.Question | MsgBoxStyle.YesNo, CustomModule.AppMsg) == MsgBoxResult.No)
+                                {
+                                    return;
+                                }
+                            }
+                            // NEGATIVE
+                            if (CustomModule.SysNegativeMsg("IC-IU", T_ID.Text.Trim(), "POST"))
+                                return;
+                            // The post procedure runs only after the user confirms. All earlier
+                            // checks return without a message of their own except the
+                            // negative-stock prompt, so the checks they call must report to the
+                            // user themselves.
+                            if (CustomModule.Loading_Message(CustomModule.MSG_TYPE.ASK, CustomModule.MSG_KEY.SysConfirmationInsert, new string[] { "internal usage", T_ID.Text.Trim() }))
+                            {
+                                CustomModule.ExecuteProcedue("AME_PRO_POST_IC_IU_1", new object[] {"P1", T_ID.Text.Trim(),"P2", CustomModule.UID, "P3", -1, "P4", -1, "P5", -1});
+                                CustomModule.MyLog(CustomModule.ModuleType.ICIU, CustomModule.ActionType.Post, T_ID.Text.Trim());
+                                CustomModule.Loading_Message(CustomModule.MSG_TYPE.OK, CustomModule.MSG_KEY.SysSaveComplete, new string[] { "Post" });
+                                // The current position is set from the record's id before B_N is
+                                // clicked, so navigation reloads this same record with its new
+                                // status instead of moving away.
+                                CustomModule.ARR_INDEX[24] = CustomModule.INDEX_NUM("ame_ic_iu", T_ID.Text.Trim(), "");
+                                B_N.PerformClick();
+                            }
+
+                        }
+                }
+                else
+                {
+                     if (CustomModule.MyPermission(CustomModule.FrmRep.GSETUP, CustomModule.Permission.SubModify, Strings.UCase(Name)))
+                            return;
+                        if (CustomModule.Exist("ame_ic_iu", "var_status", new object[] { "var_status", "=", "Posted", "AND",  "var_id", "=", T_ID.Text.Trim() }, new string[0]))
+                        {
+                            if (CustomModule.SysLockPeriod("internal usage", T_ID.Text.Trim(), D_DATE.Value.Date))
+                            {
+                                return;
+                            }
+                            if (Permission_Save(C_TYPE.Text.Trim(), "REPOST"))
+                                return;
+                            if (CustomModule.Loading_Message(CustomModule.MSG_TYPE.ASK, CustomModule.MSG_KEY.SysConfirmationPost, new string[] { "internal usage", T_ID.Text.Trim() }))
+                            {
+                                // The detail rows and header fields are written first, then the
+                                // procedure is called with P3 = 1, so the repost uses the edited
+                                // values. Swapping these steps would post the old data.
+                                Insert_Detail(T_ID.Text.Trim());
+                                // The date keeps the chosen day but takes the current time of day.
+                                // For example, a picker date of the 5th saved at 14:30 becomes the
+                                // 5th at 14:30.
+                                CustomModule.UpdateTable("ame_ic_iu", new object[] { "var_id", "=", T_ID.Text.Trim() }, new object[] { "var_type", C_TYPE.Text.Trim(), "var_ref", T_REF.Text.Trim(), "var_desc", T_REM.Text.Trim(), "var_claid", T_CLA.Text.Trim(), "var_cur", T_CUR.Text.Trim(), "var_modify", CustomModule.UID, "dat_modify", DateAndTime.Now, "dat_date", D_DATE.Value.Date.Add(DateAndTime.Now.TimeOfDay) });
+                                CustomModule.ExecuteProcedue("AME_PRO_POST_IC_IU_2", new object[] {"P1", T_ID.Text.Trim(),"P2", CustomModule.UID, "P3", 1});
+                                CustomModule.MyLog(CustomModule.ModuleType.ICIU, CustomModule.ActionType.ReverseandPost, T_ID.Text.Trim());
+                                CustomModule.Loading_Message(CustomModule.MSG_TYPE.OK, CustomModule.MSG_KEY.SysSaveComplete, new string[] { "Repost" });
+                                CustomModule.ARR_INDEX[24] = CustomModule.INDEX_NUM("ame_ic_iu", T_ID.Text.Trim(), "");
+                                B_N.PerformClick();
+                            }
+
+                        }
+                }
+            }
+            catch (Exception ex)
+            {
+                CustomModule.Loading_Message(CustomModule.MSG_TYPE.ERROR, CustomModule.MSG_KEY.SysErrSaveApp, new string[] { ex.Message });
+            }
+
+}
+
+        
+public void Click_Post_Delete()
+{
+	 try
+            {
+                if (CustomModule.MyPermission(CustomModule.FrmRep.GSETUP, CustomModule.Permission.SubDelete, Strings.UCase(Name)))
+                    return;
+                
+                    if (CustomModule.Exist("ame_ic_iu", "var_status", new object[] { "var_status", "=", "Posted", "AND",  "var_id", "=", T_ID.Text.Trim() }, new string[0]))
+                    {
+                        if (CustomModule.SysLockPeriod("internal usage", T_ID.Text.Trim(), D_DATE.Value.Date))
+                        {
+                            return;
+                        }
+                        if (CustomModule.Loading_Message(CustomModule.MSG_TYPE.ASK, CustomModule.MSG_KEY.SysConfirmationDelete, new string[] { "internal usage", T_ID.Text.Trim() }))
+                        {
+                            // This calls the same procedure as repost, but with P3 = 0, which
+                            // removes the posting instead of redoing it.
+                            CustomModule.ExecuteProcedue("AME_PRO_POST_IC_IU_2", new object[] { "P1", T_ID.Text.Trim(), "P2", CustomModule.UID, "P3", 0 });
+                            CustomModule.MyLog(CustomModule.ModuleType.ICIU, CustomModule.ActionType.Delete, T_ID.Text.Trim());
+                            CustomModule.Loading_Message(CustomModule.MSG_TYPE.OK, CustomModule.MSG_KEY.SysSaveComplete, new string[] { "Delete Posted Transaction" });
+                            CustomModule.ARR_INDEX[24] = CustomModule.INDEX_NUM("ame_ic_iu", T_ID.Text.Trim(), "");
+                            B_N.PerformClick();
+                        }
+                    }
+                
+            }
+            catch (Exception ex)
+            {
+                CustomModule.Loading_Message(CustomModule.MSG_TYPE.ERROR, CustomModule.MSG_KEY.SysErrSaveApp, new string[] { ex.Message });
+            }
+
+}
+
+        
+public void Click_View()
+{
+	 if (CustomModule.MyPermission(CustomModule.FrmRep.GL_JE, CustomModule.Permission.SubView, "GL_JE")) return;            
+            // COALESCE turns a missing journal id into 0. A record that is not posted returns no
+            // rows, and in that case the journal form is never opened.
+            DataTable dt = CustomModule.GetTable("ame_ic_iu T", "COALESCE(T.int_jid, 0)", null, new object[] { "T.var_id", "=", T_ID.Text.Trim(), "AND", "T.var_status", "=", "Posted" }, null, null);
+            if (dt.Rows.Count > 0)
+            {
+                                
+                var child = CustomModule.GetChild("GL_JE", "GL_JE");
+                GL_JE F;
+                // An already open GL_JE window is reused instead of opening a second one.
+                if (child == null) F = new GL_JE(); else { F = (GL_JE)child; }
+                F.BringToFront(); // Form in Focus
+                F.MdiParent = CustomModule.F;
+                F.Show();
+                // start find
+                CustomModule.ARR_INDEX[31] = CustomModule.INDEX_NUM("ame_gl_je", Conversions.ToString(dt.AsEnumerable().ElementAtOrDefault(0)[0]), "");
+                F.B_N.PerformClick();
+                F = null;
+            }
+}
+
+        public void Click_Template()
+        {
+            // SHOW CHILD
+            IC_IU_TEM_GEN F = new IC_IU_TEM_GEN();
+            if (F.ShowDialog() == DialogResult.OK)
+            {
+                T_CLA.Text = F.T_CLA.Text.Trim();
+                T_CLA_NAME.Text = F.T_CLA_NAME.Text.Trim();
+                var CHECK = F.DGV.Rows.Cast<DataGridViewRow>()
+                .Where(row => Convert.ToBoolean(row.Cells[1].Value))
+                .Select(row => Convert.ToString(row.Cells[0].Value))
+                .ToArray();
+                // With no template ticked, only rows that have a value in the first column are
+                // removed. Rows whose first column is empty or null stay.
+                if (CHECK.Length == 0)
+                    DGV.Rows.Cast<DataGridViewRow>().Where(row => Convert.ToString(row.Cells[0].Value) != "").ToList().ForEach(DGV.Rows.Remove);
+                else
+                {
+                    // Choosing any template replaces the whole grid rather than appending to it.
+                    DGV.Rows.Clear(); // Template New.
+                 // ADD ACCOUNT INTO GRID.
+                DataSet ds = CustomModule.GetProcedure("AME_PRO_LOAD_GEN_TEM", new object[] { "P1", "IC-IU", "P2", F.T_CLA.Text.Trim(), "P3", F.T_LOC.Text.Trim(), "P4", F.T_JOB.Text.Trim(), "P5", F.T_TASK.Text.Trim(), "P6", "'" + string.Join("','", CHECK) + "'" });
+                ds.Tables[0].Rows.Cast<DataRow>().ToList().ForEach(DrGenLoad);
+
+                }  
+            }
+        F = null;
+        }
+    }
+}
