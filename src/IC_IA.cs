@@ -345,5 +345,63 @@ namespace Lib3
                 }
             }
         }
+
+        internal int P_DEC_QTY_FUN => Conversions.ToInteger(CustomModule.GetFunction("AME_FUN_SETTING", new object[] { "P1", "DEC_QTY" }));
+        internal int P_DEC_COST_FUN => Conversions.ToInteger(CustomModule.GetFunction("AME_FUN_SETTING", new object[] { "P1", "DEC_COST" }));
+
+        private void Find(CTRL_KEYPRESS Key, string Table, string Fields, object[] Where)
+        {
+            CTRL = Key;
+            CustomModule.ShowFind(this, Table, Fields, Where, DoubleClick_KeyPress);
+        }
+
+        private void BTN_GRID_Click(object sender, EventArgs e)
+        {
+            DataGridViewRow r = DGV.CurrentRow;
+            if (r == null)
+                return;
+            switch (DGV.CurrentCell.ColumnIndex)
+            {
+                case 0: case 1: Find(CTRL_KEYPRESS.DT, "ame_ic_item", "var_itemid Id, var_name Name, var_uomid Unit", null); break;
+                case 2: Find(CTRL_KEYPRESS.UOM, "ame_ic_uom", "var_uomid Id, var_name Name", null); break;
+                case 3: Find(CTRL_KEYPRESS.LO, "ame_ic_loc", "var_locid Id, var_name Name", null); break;
+                case 4: Find(CTRL_KEYPRESS.CLASS, "ame_sys_class", "var_claid Id, var_name Name", null); break;
+                case 10: case 11: Find(CTRL_KEYPRESS.LOT, "ame_sys_lot T1 INNER JOIN ame_sl_ic_batch T2 ON T1.int_lotid = T2.int_lotid", "T1.int_lotid Lot, T1.var_name `Lot Number`, T2.dbl_qty Quantity", new object[] { "T2.var_itemid", "=", r.Cells["Item Id"].Value, "AND", "T2.var_locid", "=", r.Cells["Location Id"].Value }); break;
+            }
+        }
+
+        private void B_N_Click(object sender, EventArgs e)
+        {
+            DataRow h = CustomModule.GetTable("ame_ic_ia T LEFT JOIN ame_sys_class C ON C.var_claid = T.var_claid", "T.*, C.var_name", "T.var_id", null, 1, CustomModule.ARR_INDEX[27]).Rows[0];
+            T_ID.Text = CustomModule.NullOK(h["var_id"]);
+            D_DATE.Value = Conversions.ToDate(h["dat_date"]);
+            C_TYPE.Text = CustomModule.NullOK(h["var_type"]);
+            T_CLA.Text = CustomModule.NullOK(h["var_claid"]);
+            T_CLA_NAME.Text = CustomModule.NullOK(h["var_name"]);
+            T_REM.Text = CustomModule.NullOK(h["var_desc"]);
+            DGV.Rows.Clear();
+            // Batch No comes before Location Id, whose clearing it would otherwise cascade into.
+            foreach (DataRow dr in CustomModule.GetTable("ame_ic_ia_detail D LEFT JOIN ame_ic_item I ON I.var_itemid = D.var_itemid LEFT JOIN ame_sys_lot L ON L.int_lotid = D.int_lotid",
+                "D.var_itemid `Item Id`, I.var_name `Item Name`, D.var_uomid `Uom Id`, D.int_batch `Batch No`, D.var_locid `Location Id`, D.var_claid `Class Id`, D.var_rem Remark, D.dbl_qty Quantity, D.dbl_cost Cost, D.int_no Line, D.int_lotid Lot, L.var_name `Lot Number`",
+                "D.int_no", new object[] { "D.var_id", "=", T_ID.Text }, null, null).Rows)
+            {
+                DataGridViewRow r = DGV.Rows[DGV.Rows.Add()];
+                foreach (DataColumn c in dr.Table.Columns)
+                    r.Cells[c.ColumnName].Value = dr[c];
+            }
+        }
+
+        // The item's default unit, then its price.
+        private object[] MyDefUomAndPrice(string Item, string Uom)
+        {
+            return CustomModule.GetTable("ame_ic_item", "var_uomid, dbl_price", null, new object[] { "var_itemid", "=", Item }, null, null).Rows[0].ItemArray;
+        }
+
+        // The item's first batch number and its location; empty strings when it has none.
+        private string[] BatchLoc(string Item)
+        {
+            DataTable t = CustomModule.GetTable("ame_sl_ic_batch", "int_batch, var_locid", "int_batch", new object[] { "var_itemid", "=", Item }, 1, 0);
+            return t.Rows.Count > 0 ? new[] { CustomModule.NullOK(t.Rows[0][0]), CustomModule.NullOK(t.Rows[0][1]) } : new[] { "", "" };
+        }
     }
 }

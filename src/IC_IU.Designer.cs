@@ -2,6 +2,10 @@ using System.Data;
 using System.Linq;
 using CustomClass;
 using Microsoft.VisualBasic.CompilerServices;
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
 
 namespace Lib3
 {
@@ -191,6 +195,160 @@ namespace Lib3
 					}
 				}
 			}
+		}
+
+		private Button _BTN_GRID;
+		private TextBox _TXT_GRID;
+		private TextBox _T_CUR;
+		internal Label T_LOC_ALL, T_QOH, T_QOH_ALL;
+		internal Button B_FIND, B_CLA;
+		internal ToolStripMenuItem M_COPY, M_TEMPLATE, M_VIEW;
+
+		public IC_IU()
+		{
+			InitializeComponent();
+		}
+
+		private void InitializeComponent()
+		{
+			Name = "IC_IU";
+			Text = "Internal Usage";
+			Size = new System.Drawing.Size(1000, 560);
+			M_SAVE = new ToolStripMenuItem("Save", null, (s, e) => Click_Save()) { Tag = "" };
+			M_COPY = new ToolStripMenuItem("Copy From", null, (s, e) => Click_Copy_From());
+			M_COPY_1 = new ToolStripMenuItem("Copy To", null, (s, e) => Click_Copy_To()) { Enabled = false };
+			M_TEMPLATE = new ToolStripMenuItem("Template", null, (s, e) => Click_Template());
+			M_ACTION_1 = new ToolStripMenuItem("Post", null, (s, e) => Click_Post()) { Tag = "POST" };
+			M_ACTION_2 = new ToolStripMenuItem("Delete Posted Transaction", null, (s, e) => Click_Post_Delete());
+			M_VIEW = new ToolStripMenuItem("View Journal", null, (s, e) => Click_View());
+			M_ACTION = new ToolStripMenuItem("Action", null, M_ACTION_1, M_ACTION_2, M_VIEW) { Enabled = false };
+			// Delete, print and attach have no job on this screen: the code only switches them off.
+			M_DELETE = new ToolStripMenuItem("Delete");
+			M_PRINT = new ToolStripMenuItem("Print");
+			M_ATTACH = new ToolStripMenuItem("Attach");
+			var MS = new MenuStrip();
+			MS.Items.AddRange(new ToolStripItem[] { M_SAVE, M_COPY, M_COPY_1, M_TEMPLATE, M_ACTION });
+			var H = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 62 };
+			T_ID = new TextBox { Text = "***NEW***", ReadOnly = true };
+			B_FIND = new Button { Text = "...", Width = 26 };
+			B_FIND.Click += (s, e) => Find(CTRL_KEYPRESS.T_ID, null, "ame_ic_iu", "var_id Id, dat_date Date, var_type Type, var_status Status, var_desc Remark", null);
+			D_DATE = new DateTimePicker { Format = DateTimePickerFormat.Short };
+			C_TYPE = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+			C_TYPE.Items.AddRange(new object[] { "internal usage", "damage" });
+			C_TYPE.SelectedIndex = 0;
+			T_REF = new TextBox();
+			T_CLA = new TextBox();
+			B_CLA = new Button { Text = "...", Width = 26 };
+			B_CLA.Click += (s, e) => Find(CTRL_KEYPRESS.T_CLA, null, "ame_sys_class", "var_claid Id, var_name Name", null);
+			T_CLA_NAME = new TextBox { ReadOnly = true, Width = 130 };
+			T_CUR = new TextBox();
+			T_REM = new TextBox();
+			L_STATUS = new Label { AutoSize = true, Margin = new Padding(8, 7, 0, 0) };
+			B_N = new Button { Text = "Reload" };
+			B_N.Click += B_N_Click;
+			CustomModule.Field(H, "Id", T_ID, 80);
+			H.Controls.Add(B_FIND);
+			CustomModule.Field(H, "Date", D_DATE, 100);
+			CustomModule.Field(H, "Type", C_TYPE, 120);
+			CustomModule.Field(H, "Reference", T_REF, 90);
+			CustomModule.Field(H, "Class", T_CLA, 50);
+			H.Controls.AddRange(new Control[] { B_CLA, T_CLA_NAME });
+			CustomModule.Field(H, "Currency", T_CUR, 45);
+			CustomModule.Field(H, "Remark", T_REM, 220);
+			H.Controls.AddRange(new Control[] { L_STATUS, B_N });
+			var Q = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 24 };
+			T_LOC = new Label { AutoSize = true };
+			T_QOH = new Label { AutoSize = true };
+			T_LOC_ALL = new Label { AutoSize = true };
+			T_QOH_ALL = new Label { AutoSize = true };
+			Q.Controls.AddRange(new Control[] { T_LOC, T_QOH, T_LOC_ALL, T_QOH_ALL });
+			DGV = new CustomDataGridView { Dock = DockStyle.Fill };
+			foreach (string C in "Item Id,Item Name,Uom Id,Usage Type,Location Id,Class Id,Batch No,Quantity,Account Id,Account Name,Apply Item Id,Apply Item Name,Apply Account Id,Apply Account Name,Apply Batch,Apply Location,Lot,Lot Number,Line,Remark,Job,Task".Split(','))
+				DGV.Columns.Add(C, C);
+			DGV.Columns["Batch No"].ReadOnly = true;
+			BTN_GRID = new Button { Name = "BTN_GRID", Text = "...", Visible = false };
+			DGV.Controls.Add(BTN_GRID);
+			DGV.CellValueChanged += DGV_CellValueChanged;
+			DGV.CellEnter += DGV_CellEnter;
+			DGV.CellContentClick += DGV_CellContentClick;
+			DGV.CellEndEdit += DGV_CellEndEdit;
+			Load += IC_IU_Load;
+			Controls.AddRange(new Control[] { DGV, H, Q, MS });
+		}
+
+		public enum CTRL_KEYPRESS
+		{
+			T_ID,
+			T_ITE,
+			T_ITE_UOM,
+			T_LOT_NUM,
+			T_TYPE,
+			T_LOC,
+			T_CLA,
+			T_CLA_D,
+			T_ACC,
+			T_APP_AC,
+			T_APP_ITE,
+			T_APP_BAT
+		}
+
+		internal class GridRowCollector
+		{
+			[DebuggerNonUserCode]
+			public GridRowCollector()
+			{
+			}
+
+			[DebuggerNonUserCode]
+			public GridRowCollector(IC_IU.GridRowCollector other)
+			{
+				bool flag = other != null;
+				if (flag)
+				{
+					this.B_ADD_TO_GRID = other.B_ADD_TO_GRID;
+					this._Me = other._Me;
+					this.line = other.line;
+				}
+			}
+
+			[SpecialName]
+			public void AddRow(DataGridViewRow r)
+			{
+				bool flag = CustomModule.ToDouble(RuntimeHelpers.GetObjectValue(r.Cells["Line"].Value), 2) == 0.0;
+				if (flag)
+				{
+					this.line = checked(this.line + 1);
+					r.Cells["Line"].Value = this.line;
+				}
+				this._Me.Ds.Tables[0].Rows.Add(new object[]
+				{
+					this.B_ADD_TO_GRID,
+					checked(r.Index + 1),
+					RuntimeHelpers.GetObjectValue(r.Cells[0].Value),
+					RuntimeHelpers.GetObjectValue(r.Cells[2].Value),
+					RuntimeHelpers.GetObjectValue(r.Cells[3].Value),
+					RuntimeHelpers.GetObjectValue(r.Cells[4].Value),
+					RuntimeHelpers.GetObjectValue(r.Cells[5].Value),
+					RuntimeHelpers.GetObjectValue(r.Cells[6].Value),
+					CustomModule.ToDouble(RuntimeHelpers.GetObjectValue(r.Cells[7].Value), this._Me.P_DEC_QTY_FUN),
+					RuntimeHelpers.GetObjectValue(r.Cells[8].Value),
+					RuntimeHelpers.GetObjectValue(r.Cells[10].Value),
+					RuntimeHelpers.GetObjectValue(r.Cells[12].Value),
+					RuntimeHelpers.GetObjectValue(r.Cells[14].Value),
+					RuntimeHelpers.GetObjectValue(r.Cells[15].Value),
+					RuntimeHelpers.GetObjectValue(r.Cells["Line"].Value),
+					string.IsNullOrEmpty(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells["Lot Number"].Value))) ? 0.0 : CustomModule.ToDouble(RuntimeHelpers.GetObjectValue(r.Cells["Lot"].Value), 0),
+					CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells[19].Value)),
+					CustomModule.ToDouble(RuntimeHelpers.GetObjectValue(r.Cells[20].Value), 0),
+					CustomModule.ToDouble(RuntimeHelpers.GetObjectValue(r.Cells[21].Value), 0)
+				});
+			}
+
+			public int line;
+
+			public string B_ADD_TO_GRID;
+
+			public IC_IU _Me;
 		}
 	}
 }

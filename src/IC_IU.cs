@@ -50,8 +50,6 @@ namespace Lib3
         
         internal virtual Label T_LOC { get; set; }
 
-        private TextBox T_CUR { get; set; }
-
 public void Click_Copy_From()
 {
          string currentId = T_ID.Text.Trim();
@@ -297,6 +295,157 @@ public void Click_View()
                 }  
             }
         F = null;
+        }
+
+        private CTRL_KEYPRESS CTRL;
+        // The grid columns that the open lookup's columns fill, in order.
+        private int[] TO;
+        internal DataSet Ds = new DataSet();
+
+        internal int P_DEC_QTY_FUN => Conversions.ToInteger(CustomModule.GetFunction("AME_FUN_SETTING", new object[] { "P1", "DEC_QTY" }));
+
+        private void Find(CTRL_KEYPRESS Key, int[] Cols, string Table, string Fields, object[] Where)
+        {
+            CTRL = Key;
+            TO = Cols;
+            CustomModule.ShowFind(this, Table, Fields, Where, DoubleClick_KeyPress);
+        }
+
+        private void BTN_GRID_Click(object sender, EventArgs e)
+        {
+            DataGridViewRow r = DGV.CurrentRow;
+            if (r == null || DGV.ReadOnly)
+                return;
+            switch (DGV.CurrentCell.ColumnIndex)
+            {
+                case 0: case 1: Find(CTRL_KEYPRESS.T_ITE, new[] { 0, 1, 2 }, "ame_ic_item", "var_itemid Id, var_name Name, var_uomid Unit", null); break;
+                case 2: Find(CTRL_KEYPRESS.T_ITE_UOM, new[] { 2 }, "ame_ic_uom", "var_uomid Id, var_name Name", null); break;
+                case 3: Find(CTRL_KEYPRESS.T_TYPE, new[] { 3 }, "ame_ic_iu_type", "var_name Name", null); break;
+                case 4: Find(CTRL_KEYPRESS.T_LOC, new[] { 4 }, "ame_ic_loc", "var_locid Id, var_name Name", null); break;
+                case 5: Find(CTRL_KEYPRESS.T_CLA_D, new[] { 5 }, "ame_sys_class", "var_claid Id, var_name Name", null); break;
+                case 8: case 9: Find(CTRL_KEYPRESS.T_ACC, new[] { 8, 9 }, "ame_gl_acc", "var_accid Id, var_name Name", null); break;
+                case 10: case 11: Find(CTRL_KEYPRESS.T_APP_ITE, new[] { 10, 11 }, "ame_ic_item", "var_itemid Id, var_name Name", null); break;
+                case 12: case 13: Find(CTRL_KEYPRESS.T_APP_AC, new[] { 12, 13 }, "ame_gl_acc", "var_accid Id, var_name Name", null); break;
+                case 14: case 15: Find(CTRL_KEYPRESS.T_APP_BAT, new[] { 14, 15 }, "ame_sl_ic_batch", "int_batch Batch, var_locid Location, dbl_qty Quantity", new object[] { "var_itemid", "=", r.Cells[10].Value }); break;
+                case 16: case 17: Find(CTRL_KEYPRESS.T_LOT_NUM, new[] { 16, 17 }, "ame_sys_lot T1 INNER JOIN ame_sl_ic_batch T2 ON T1.int_lotid = T2.int_lotid", "T1.int_lotid Lot, T1.var_name `Lot Number`, T2.dbl_qty Quantity", new object[] { "T2.var_itemid", "=", r.Cells["Item Id"].Value, "AND", "T2.var_locid", "=", r.Cells["Location Id"].Value }); break;
+            }
+        }
+
+        public void DoubleClick_KeyPress(object sender)
+        {
+            Form SHOW = Controls["SHOW"] as Form;
+            var DGVX = sender as CustomDataGridView;
+            if (DGVX.SelectedRows.Count > 0)
+            {
+                DataGridViewRow row = DGVX.SelectedRows[0];
+                switch (CTRL)
+                {
+                    case CTRL_KEYPRESS.T_ID:
+                        CustomModule.ARR_INDEX[24] = CustomModule.INDEX_NUM("ame_ic_iu", Conversions.ToString(row.Cells[0].Value), "");
+                        B_N.PerformClick();
+                        break;
+                    case CTRL_KEYPRESS.T_CLA:
+                        T_CLA.Text = Conversions.ToString(row.Cells[0].Value);
+                        T_CLA_NAME.Text = Conversions.ToString(row.Cells[1].Value);
+                        break;
+                    default:
+                        for (int i = 0; i < TO.Length; i++)
+                            DGV.CurrentRow.Cells[TO[i]].Value = row.Cells[i].Value;
+                        break;
+                }
+                SHOW.Close();
+            }
+        }
+
+        private void B_N_Click(object sender, EventArgs e)
+        {
+            if (CustomModule.ARR_INDEX[24] < 0)
+                return;
+            DataRow h = CustomModule.GetTable("ame_ic_iu T LEFT JOIN ame_sys_class C ON C.var_claid = T.var_claid", "T.*, C.var_name", "T.var_id", null, 1, CustomModule.ARR_INDEX[24]).Rows[0];
+            T_ID.Text = CustomModule.NullOK(h["var_id"]);
+            D_DATE.Value = Conversions.ToDate(h["dat_date"]);
+            C_TYPE.Text = CustomModule.NullOK(h["var_type"]);
+            T_REF.Text = CustomModule.NullOK(h["var_ref"]);
+            T_REM.Text = CustomModule.NullOK(h["var_desc"]);
+            T_CLA.Text = CustomModule.NullOK(h["var_claid"]);
+            T_CLA_NAME.Text = CustomModule.NullOK(h["var_name"]);
+            T_CUR.Text = CustomModule.NullOK(h["var_cur"]);
+            L_STATUS.Text = CustomModule.NullOK(h["var_status"]);
+            DGV.Rows.Clear();
+            CustomModule.GetTable("ame_ic_iu_detail D LEFT JOIN ame_ic_item I ON I.var_itemid = D.var_itemid LEFT JOIN ame_gl_acc A ON A.var_accid = D.var_accid LEFT JOIN ame_ic_item P ON P.var_itemid = D.var_appitem LEFT JOIN ame_gl_acc B ON B.var_accid = D.var_appacc LEFT JOIN ame_sys_lot L ON L.int_lotid = D.int_lotid",
+                "D.var_itemid `Item Id`, I.var_name `Item Name`, D.var_uomid `Uom Id`, D.var_usage `Usage Type`, D.var_locid `Location Id`, D.var_claid `Class Id`, D.int_batch `Batch No`, D.dbl_qty Quantity, D.var_accid `Account Id`, A.var_name `Account Name`, D.var_appitem `Apply Item Id`, P.var_name `Apply Item Name`, D.var_appacc `Apply Account Id`, B.var_name `Apply Account Name`, D.int_appbatch `Apply Batch`, D.var_apploc `Apply Location`, D.int_lotid Lot, L.var_name `Lot Number`, D.int_line Line, D.var_rem Remark, D.int_job Job, D.int_task Task",
+                "D.int_no", new object[] { "D.var_id", "=", T_ID.Text }, null, null).Rows.Cast<DataRow>().ToList().ForEach(DrGenLoad);
+            bool Open = L_STATUS.Text == "Open";
+            Enable(Open);
+            M_SAVE.Tag = "Save";
+            M_ACTION_1.Text = Open ? "Post" : "Repost";
+            M_ACTION_1.Tag = Open ? "POST" : "REPOST";
+            CustomModule.EnableCtrl(true, new ToolStripMenuItem[] { M_COPY_1, M_ACTION, M_ACTION_1 });
+            CustomModule.EnableCtrl(!Open, new ToolStripMenuItem[] { M_ACTION_2, M_VIEW });
+        }
+
+        // Adds one row to the grid, each value in the column of its name.
+        public void DrGenLoad(DataRow dr)
+        {
+            DataGridViewRow r = DGV.Rows[DGV.Rows.Add()];
+            foreach (DataColumn c in dr.Table.Columns)
+                r.Cells[c.ColumnName].Value = dr[c];
+        }
+
+        public void Enable(bool Enabled)
+        {
+            CustomModule.EnableCtrl(Enabled, new System.ComponentModel.Component[] { C_TYPE, T_REF, D_DATE, T_REM, T_CLA, B_CLA, T_CUR, M_SAVE, M_COPY, M_TEMPLATE });
+            DGV.ReadOnly = !Enabled;
+            DGV.AllowUserToAddRows = Enabled;
+        }
+
+        // True, after a message, when the user has no right to save (mode SAVE) or repost (REPOST) records of this type.
+        public bool Permission_Save(string Type, string Mode)
+        {
+            if (CustomModule.Exist("ame_sys_permission", "var_perm", new object[] { "var_userid", "=", CustomModule.UID, "AND", "var_group", "=", "IC_IU", "AND", "var_form", "=", Type, "AND", "var_perm", "=", Mode }, new string[0]))
+                return false;
+            CustomModule.Loading_Message(CustomModule.MSG_TYPE.OK, CustomModule.MSG_KEY.SysNoRight, new string[] { Type, Mode });
+            return true;
+        }
+
+        // Writes the grid's rows, through GridRowCollector and Ds, as the record's detail rows.
+        public void Insert_Detail(string Id)
+        {
+            var Rows = DGV.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow && CustomModule.NullOK(r.Cells[0].Value) != "").ToList();
+            var C = new GridRowCollector { B_ADD_TO_GRID = Id, _Me = this, line = (int)Rows.Select(r => CustomModule.ToDouble(r.Cells["Line"].Value, 0)).DefaultIfEmpty().Max() };
+            Ds = new DataSet();
+            DataTable T = Ds.Tables.Add();
+            foreach (string N in "var_id,int_no,var_itemid,var_uomid,var_usage,var_locid,var_claid,int_batch,dbl_qty,var_accid,var_appitem,var_appacc,int_appbatch,var_apploc,int_line,int_lotid,var_rem,int_job,int_task".Split(','))
+                T.Columns.Add(N, typeof(object));
+            Rows.ForEach(C.AddRow);
+            CustomModule.DeleteTable("ame_ic_iu_detail", new object[] { "var_id", "=", Id });
+            foreach (DataRow dr in Ds.Tables[0].Rows)
+                CustomModule.InsertTable("ame_ic_iu_detail", dr.Table.Columns.Cast<DataColumn>().SelectMany(c => new[] { c.ColumnName, dr[c] }).ToArray());
+        }
+
+        // M_SAVE: Tag "" stores a new record under a new id, Tag "Save" writes onto the record's id.
+        public void Click_Save()
+        {
+            try
+            {
+                if (Permission_Save(C_TYPE.Text.Trim(), "SAVE"))
+                    return;
+                bool New = Operators.ConditionalCompareObjectEqual(M_SAVE.Tag, "", false);
+                if (New)
+                {
+                    T_ID.Text = Conversions.ToString(CustomModule.GetTable("ame_ic_iu", "LPAD(COALESCE(MAX(var_id), 0) + 1, 6, '0')", null, null, null, null).Rows[0][0]);
+                    CustomModule.InsertTable("ame_ic_iu", new object[] { "var_id", T_ID.Text, "var_status", "Open", "var_create", CustomModule.UID });
+                }
+                CustomModule.UpdateTable("ame_ic_iu", new object[] { "var_id", "=", T_ID.Text.Trim() }, new object[] { "var_type", C_TYPE.Text.Trim(), "var_ref", T_REF.Text.Trim(), "var_desc", T_REM.Text.Trim(), "var_claid", T_CLA.Text.Trim(), "var_cur", T_CUR.Text.Trim(), "var_modify", CustomModule.UID, "dat_modify", DateAndTime.Now, "dat_date", D_DATE.Value.Date.Add(DateAndTime.Now.TimeOfDay) });
+                Insert_Detail(T_ID.Text.Trim());
+                CustomModule.Loading_Message(CustomModule.MSG_TYPE.OK, CustomModule.MSG_KEY.SysSaveComplete, new string[] { "Save" });
+                CustomModule.ARR_INDEX[24] = CustomModule.INDEX_NUM("ame_ic_iu", T_ID.Text.Trim(), "");
+                B_N.PerformClick();
+            }
+            catch (Exception ex)
+            {
+                CustomModule.Loading_Message(CustomModule.MSG_TYPE.ERROR, CustomModule.MSG_KEY.SysErrSaveApp, new string[] { ex.Message });
+            }
         }
     }
 }
