@@ -235,6 +235,9 @@ namespace CustomClass
             var S = new Form { Name = "SHOW", Text = "Find", TopLevel = false, Bounds = new Rectangle(40, 60, 480, 300) };
             G.CellDoubleClick += (s, e) => { if (e.RowIndex >= 0) Pick(G); };
             G.KeyDown += (s, e) => { if (e.KeyCode == Keys.Return) { e.Handled = true; Pick(G); } };
+            // Closing gives the focus back, which a closed inner form would otherwise keep.
+            Control Back = Screen.ActiveControl;
+            S.FormClosed += (s, e) => Back?.Focus();
             S.Controls.Add(G);
             Screen.Controls.Add(S);
             S.Show();

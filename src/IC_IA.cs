@@ -360,6 +360,9 @@ namespace Lib3
             DataGridViewRow r = DGV.CurrentRow;
             if (r == null)
                 return;
+            // A pick lands on a real row: the grid's new row is added first.
+            if (r.IsNewRow)
+                DGV.CurrentCell = DGV.Rows[DGV.Rows.Add()].Cells[DGV.CurrentCell.ColumnIndex];
             switch (DGV.CurrentCell.ColumnIndex)
             {
                 case 0: case 1: Find(CTRL_KEYPRESS.DT, "ame_ic_item", "var_itemid Id, var_name Name, var_uomid Unit", null); break;

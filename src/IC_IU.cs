@@ -316,6 +316,9 @@ public void Click_View()
             DataGridViewRow r = DGV.CurrentRow;
             if (r == null || DGV.ReadOnly)
                 return;
+            // A pick lands on a real row: the grid's new row is added first.
+            if (r.IsNewRow)
+                DGV.CurrentCell = DGV.Rows[DGV.Rows.Add()].Cells[DGV.CurrentCell.ColumnIndex];
             switch (DGV.CurrentCell.ColumnIndex)
             {
                 case 0: case 1: Find(CTRL_KEYPRESS.T_ITE, new[] { 0, 1, 2 }, "ame_ic_item", "var_itemid Id, var_name Name, var_uomid Unit", null); break;

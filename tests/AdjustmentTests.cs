@@ -35,10 +35,11 @@ public class AdjustmentTests : Screens
     public void ItemPickFillsUnitBatchLocationAndClass()
     {
         IA.T_CLA.Text = "PRD";
-        var r = NewRow();
-        IA.DGV.CurrentCell = r.Cells[0];
+        IA.DGV.Rows.Clear();
+        IA.DGV.CurrentCell = IA.DGV.Rows[0].Cells[0];
         ((Button)Button(IA.DGV)).PerformClick();
         Pick(IA, "GLUE");
+        var r = IA.DGV.Rows[0];
         Assert.Equal(new object[] { "Glue", "PCS", "2", "MAIN", "PRD" }, new[] { r.Cells[1].Value, r.Cells[2].Value, r.Cells[6].Value, r.Cells[3].Value, r.Cells[4].Value });
         var Next = Row(IA.DGV);
         r.Cells[4].Value = "ADM";

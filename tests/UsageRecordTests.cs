@@ -25,10 +25,10 @@ public class UsageRecordTests : Screens
     {
         IU.Click_Copy_To();
         IU.DGV.Rows.Clear();
-        var r = Row(IU.DGV, 3, "Consumption");
-        IU.DGV.CurrentCell = r.Cells[0];
+        IU.DGV.CurrentCell = IU.DGV.Rows[0].Cells[0];
         ((Button)Button(IU.DGV)).PerformClick();
         Pick(IU, "GLUE");
+        var r = IU.DGV.Rows[0];
         Assert.Equal(new object[] { "GLUE", "Glue", "PCS" }, new[] { r.Cells[0].Value, r.Cells[1].Value, r.Cells[2].Value });
         IU.DGV.CurrentCell = r.Cells[9];
         ((Button)Button(IU.DGV)).PerformClick();
