@@ -23,8 +23,8 @@ namespace CustomClass
 
         private static readonly string[] MSG_TEXT = { "Post {0} {1}?", "Repost {0} {1} with its rows as they stand?", "Delete the posted transaction of {0} {1}?", "{0} complete.", "Not saved: {0}", "{0} {1} already exists: saving writes onto it.", "You have no right to {1} on {0}.", "{0} {1}: its date falls in a locked period.", "{0} {1}: negative quantity in row {2}." };
 
-        // The position of the record each screen shows, by slot (IC_IU 24, IC_IA 27, GL_JE 31).
-        public static int[] ARR_INDEX = new int[40];
+        // The position of the record each screen shows, by slot (IC_IU 24, IC_IA 27, GL_JE 31); -1 for none.
+        public static int[] ARR_INDEX = Enumerable.Repeat(-1, 40).ToArray();
         public static string Connection, UID;
         public static string AppMsg = "Inventory";
         public static Form F;

@@ -375,6 +375,8 @@ namespace Lib3
 
         private void B_N_Click(object sender, EventArgs e)
         {
+            if (CustomModule.ARR_INDEX[27] < 0)
+                return;
             DataRow h = CustomModule.GetTable("ame_ic_ia T LEFT JOIN ame_sys_class C ON C.var_claid = T.var_claid", "T.*, C.var_name", "T.var_id", null, 1, CustomModule.ARR_INDEX[27]).Rows[0];
             T_ID.Text = CustomModule.NullOK(h["var_id"]);
             D_DATE.Value = Conversions.ToDate(h["dat_date"]);
