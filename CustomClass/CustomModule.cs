@@ -29,9 +29,9 @@ namespace CustomClass
         public static string AppMsg = "Inventory";
         public static Form F;
 
-        private static MySqlCommand Cmd(string Sql)
+        private static MySqlCommand Cmd()
         {
-            return new MySqlCommand(Sql, new MySqlConnection(Connection));
+            return new MySqlCommand { Connection = new MySqlConnection(Connection) };
         }
 
         private static string Where(object[] W, MySqlCommand C)
@@ -75,7 +75,7 @@ namespace CustomClass
 
         public static DataTable GetTable(string Table, string Fields, string OrderBy, object[] Where, int? Limit, int? Offset)
         {
-            var C = Cmd("");
+            var C = Cmd();
             C.CommandText = "SELECT " + Fields + " FROM " + Table + CustomModule.Where(Where, C) + (OrderBy == null ? "" : " ORDER BY " + OrderBy) + (Limit == null ? "" : " LIMIT " + Limit + " OFFSET " + Offset);
             return Fill(C).Tables[0];
         }
@@ -91,21 +91,21 @@ namespace CustomClass
         // Values run column, value, column, value.
         public static void UpdateTable(string Table, object[] Where, object[] Values)
         {
-            var C = Cmd("");
+            var C = Cmd();
             C.CommandText = "UPDATE " + Table + " SET " + CustomModule.Values(Values, C, ", ") + CustomModule.Where(Where, C);
             Execute(C);
         }
 
         public static void InsertTable(string Table, object[] Values)
         {
-            var C = Cmd("");
+            var C = Cmd();
             C.CommandText = "INSERT INTO " + Table + " (" + string.Join(", ", Values.Where((v, i) => i % 2 == 0)) + ") VALUES (" + CustomModule.Values(Values, C, null) + ")";
             Execute(C);
         }
 
         public static void DeleteTable(string Table, object[] Where)
         {
-            var C = Cmd("");
+            var C = Cmd();
             C.CommandText = "DELETE FROM " + Table + CustomModule.Where(Where, C);
             Execute(C);
         }
@@ -113,7 +113,7 @@ namespace CustomClass
         // Params run name, value: { "P1", x, "P2", y }.
         private static MySqlCommand Routine(string Verb, string Name, object[] Params)
         {
-            var C = Cmd("");
+            var C = Cmd();
             var N = new List<string>();
             for (int i = 0; i < Params.Length; i += 2)
             {
