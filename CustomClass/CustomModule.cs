@@ -190,8 +190,9 @@ namespace CustomClass
         {
             T_LOC.Text = "On hand at " + Loc + ":";
             T_LOC_ALL.Text = "All locations:";
-            T_QOH.Text = GetTable("ame_sl_ic_batch", "COALESCE(SUM(dbl_qty), 0)", null, new object[] { "var_itemid", "=", Item, "AND", "var_locid", "=", Loc }, null, null).Rows[0][0] + " " + Uom;
-            T_QOH_ALL.Text = GetTable("ame_sl_ic_batch", "COALESCE(SUM(dbl_qty), 0)", null, new object[] { "var_itemid", "=", Item }, null, null).Rows[0][0] + " " + Uom;
+            var Batches = GetTable("ame_sl_ic_batch", "var_locid, dbl_qty", null, new object[] { "var_itemid", "=", Item }, null, null).AsEnumerable();
+            T_QOH.Text = Batches.Where(r => NullOK(r[0]) == Loc).Sum(r => Convert.ToDouble(r[1])) + " " + Uom;
+            T_QOH_ALL.Text = Batches.Sum(r => Convert.ToDouble(r[1])) + " " + Uom;
         }
 
         public static Form GetChild(string Name, string Type)
