@@ -92,6 +92,7 @@ public void Click_Copy_From()
                 // saved.
                 CustomModule.EnableCtrl(false, new ToolStripMenuItem[] { M_DELETE, M_PRINT, M_COPY_1, M_ATTACH, M_ACTION, M_ACTION_1, M_ACTION_2 });
             }
+         f.Dispose();
          f = null;
 
 }
@@ -294,6 +295,7 @@ public void Click_View()
 
                 }  
             }
+        F.Dispose();
         F = null;
         }
 

@@ -5,10 +5,13 @@ using Xunit;
 
 public class TemplateTests : Screens
 {
+    private static Form Shown;
+
     private static void Answer(params string[] Ticked)
     {
         OnDialog = f =>
         {
+            Shown = f;
             var T = (IC_IU_TEM_GEN)f;
             T.T_CLA.Text = "PRD";
             T.T_CLA_NAME.Text = "Production";
@@ -30,6 +33,7 @@ public class TemplateTests : Screens
         Assert.Equal(new[] { "PAPER", "GLUE", "STEEL" }, Rows.Select(r => r.Cells["Item Id"].Value));
         Assert.All(Rows, r => Assert.Equal(new object[] { "WS", "PRD" }, new[] { r.Cells["Location Id"].Value, r.Cells["Class Id"].Value }));
         Assert.Equal("Production", IU.T_CLA_NAME.Text);
+        Assert.True(Shown.IsDisposed);
     }
 
     [Fact]

@@ -117,8 +117,10 @@ public class UsageRecordTests : Screens
     [Fact]
     public void CopyFromMakesANewRecordOfThePickedOne()
     {
+        Form Shown = null;
         OnDialog = f =>
         {
+            Shown = f;
             var G = ((Lib3.DIALOG)f).dgv;
             G.Rows.Cast<DataGridViewRow>().First(r => Convert.ToString(r.Cells[0].Value) == "000001").Selected = true;
             f.DialogResult = DialogResult.OK;
@@ -132,6 +134,7 @@ public class UsageRecordTests : Screens
         Assert.Equal(3, IU.DGV.RowCount);
         Assert.False(IU.M_ACTION.Enabled);
         Assert.Equal(-1, CustomModule.ARR_INDEX[24]);
+        Assert.True(Shown.IsDisposed);
     }
 
     [Fact]
