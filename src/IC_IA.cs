@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System.Windows.Forms;
@@ -44,7 +43,7 @@ namespace Lib3
                             // batch and location come from BatchLoc's first two elements. Both
                             // calls assume those positions are present.
                             var listItemPrice = MyDefUomAndPrice(Conversions.ToString(dtrow.Cells["Item Id"].Value), "");
-                            dtrow.Cells["Uom Id"].Value = RuntimeHelpers.GetObjectValue(listItemPrice[0]);
+                            dtrow.Cells["Uom Id"].Value = listItemPrice[0];
                             var ary = BatchLoc(Conversions.ToString(dtrow.Cells["Item Id"].Value));
                             dtrow.Cells["Batch No"].Value = ary[0];
                             dtrow.Cells["Location Id"].Value = ary[1];
@@ -55,24 +54,24 @@ namespace Lib3
                             {
                                 // Class is filled only when empty, so a class the user has already
                                 // chosen is never overwritten.
-                                if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(dtrow.Cells["Class Id"].Value)), "", false) == 0)
+                                if (Operators.CompareString(CustomModule.NullOK(dtrow.Cells["Class Id"].Value), "", false) == 0)
                                     dtrow.Cells["Class Id"].Value = T_CLA.Text.Trim();
                             }
                             else
                             {
                                 var dtrower = DGV.Rows[DGV.CurrentCell.RowIndex - 1];
-                                if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(dtrow.Cells["Class Id"].Value)), "", false) == 0)
-                                    dtrow.Cells["Class Id"].Value = RuntimeHelpers.GetObjectValue(dtrower.Cells["Class Id"].Value);
+                                if (Operators.CompareString(CustomModule.NullOK(dtrow.Cells["Class Id"].Value), "", false) == 0)
+                                    dtrow.Cells["Class Id"].Value = dtrower.Cells["Class Id"].Value;
                                 // Finds the last saved-style row whose column 6 is empty. Its
                                 // location is copied down only when this row has no location and
                                 // no batch of its own.
                                 var RW = (from r in DGV.Rows.Cast<DataGridViewRow>()
-                                          where !r.IsNewRow && Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells[6].Value)), "", false) == 0
+                                          where !r.IsNewRow && Operators.CompareString(CustomModule.NullOK(r.Cells[6].Value), "", false) == 0
                                           select r).LastOrDefault();
                                 // The copy needs both location and batch empty, so a location
                                 // taken from BatchLoc is kept.
-                                if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(dtrow.Cells["Location Id"].Value)), "", false) == 0 && Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(dtrow.Cells["Batch No"].Value)), "", false) == 0 && !Information.IsNothing(RW))
-                                    dtrow.Cells["Location Id"].Value = RuntimeHelpers.GetObjectValue(RW.Cells["Location Id"].Value);
+                                if (Operators.CompareString(CustomModule.NullOK(dtrow.Cells["Location Id"].Value), "", false) == 0 && Operators.CompareString(CustomModule.NullOK(dtrow.Cells["Batch No"].Value), "", false) == 0 && !Information.IsNothing(RW))
+                                    dtrow.Cells["Location Id"].Value = RW.Cells["Location Id"].Value;
                             }
 
                             SHOW.Close();
@@ -90,7 +89,7 @@ namespace Lib3
                     case CTRL_KEYPRESS.LO:
                         {
                             var drLoc = DGV.Rows[DGV.CurrentCell.RowIndex];
-                            drLoc.Cells["Location Id"].Value = RuntimeHelpers.GetObjectValue(row.Cells[0].Value);
+                            drLoc.Cells["Location Id"].Value = row.Cells[0].Value;
                             SHOW.Close();
                             break;
                         }
@@ -98,7 +97,7 @@ namespace Lib3
                     case CTRL_KEYPRESS.CLASS:
                         {
                             var drClass = DGV.Rows[DGV.CurrentCell.RowIndex];
-                            drClass.Cells["Class Id"].Value = RuntimeHelpers.GetObjectValue(row.Cells[0].Value);
+                            drClass.Cells["Class Id"].Value = row.Cells[0].Value;
                             SHOW.Close();
                             break;
                         }
@@ -106,7 +105,7 @@ namespace Lib3
                     case CTRL_KEYPRESS.UOM:
                         {
                             var drUom = DGV.Rows[DGV.CurrentCell.RowIndex];
-                            drUom.Cells["Uom Id"].Value = RuntimeHelpers.GetObjectValue(row.Cells[0].Value);
+                            drUom.Cells["Uom Id"].Value = row.Cells[0].Value;
                             SHOW.Close();
                             break;
                         }
@@ -114,8 +113,8 @@ namespace Lib3
                     case CTRL_KEYPRESS.LOT:
                         {
                             var drlot = DGV.Rows[DGV.CurrentCell.RowIndex];
-                            drlot.Cells["Lot"].Value = RuntimeHelpers.GetObjectValue(row.Cells[0].Value);
-                            drlot.Cells["Lot Number"].Value = RuntimeHelpers.GetObjectValue(row.Cells[1].Value);
+                            drlot.Cells["Lot"].Value = row.Cells[0].Value;
+                            drlot.Cells["Lot Number"].Value = row.Cells[1].Value;
                             SHOW.Close();
                             break;
                         }
@@ -153,9 +152,9 @@ namespace Lib3
             if (e.RowIndex != -1 && e.ColumnIndex != -1)
             {
                 var r = DGV.Rows[e.RowIndex];
-                string Loc = CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells["Location Id"].Value));
-                string Item = CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells["Item Id"].Value));
-                string Uom = CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells["Uom Id"].Value));
+                string Loc = CustomModule.NullOK(r.Cells["Location Id"].Value);
+                string Item = CustomModule.NullOK(r.Cells["Item Id"].Value);
+                string Uom = CustomModule.NullOK(r.Cells["Uom Id"].Value);
                 // Stock on hand is reloaded on every cell entry, for the row's location, item and
                 // unit as they stand. Empty cells are passed as empty strings.
                 CustomModule.MyLoadQOH(Loc, Item, Uom, T_LOC, T_LOC_ALL, T_QOH, T_QOH_ALL);
@@ -164,7 +163,7 @@ namespace Lib3
                 {
                     // Column 3 is editable, and shows the lookup button, only while column 6 is
                     // empty. Once column 6 has a value, column 3 is locked.
-                    if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells[6].Value)), "", false) == 0)
+                    if (Operators.CompareString(CustomModule.NullOK(r.Cells[6].Value), "", false) == 0)
                     {
                         DGV.Columns[3].ReadOnly = false;
                         DGV.ShowButton = true;
@@ -262,7 +261,7 @@ namespace Lib3
                     // its id.
                     case 0:
                         {
-                            if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells[e.ColumnIndex].Value)), "", false) == 0)
+                            if (Operators.CompareString(CustomModule.NullOK(r.Cells[e.ColumnIndex].Value), "", false) == 0)
                                 r.Cells[1].Value = null;
                             break;
                         }
@@ -270,7 +269,7 @@ namespace Lib3
                     // Clearing column 3 clears columns 10 and 11 as well.
                     case 3:
                         {
-                            if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells[e.ColumnIndex].Value)), "", false) == 0)
+                            if (Operators.CompareString(CustomModule.NullOK(r.Cells[e.ColumnIndex].Value), "", false) == 0)
                             {
                                 r.Cells[10].Value = null;
                                 r.Cells[11].Value = null;
@@ -283,7 +282,7 @@ namespace Lib3
                     // for column 3 and clears columns 10 and 11.
                     case 6:
                         {
-                            if (Operators.CompareString(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells[e.ColumnIndex].Value)), "", false) == 0)
+                            if (Operators.CompareString(CustomModule.NullOK(r.Cells[e.ColumnIndex].Value), "", false) == 0)
                                 r.Cells[3].Value = null;
                             break;
                         }
@@ -299,15 +298,15 @@ namespace Lib3
                 var NameCol = DGV.Columns[e.ColumnIndex].Name;
                 if (Operators.CompareString(NameCol, "Lot Number", false) == 0)
                 {
-                    Lot = CustomModule.NullOK(RuntimeHelpers.GetObjectValue(DGV.Rows[e.RowIndex].Cells[e.ColumnIndex].Value));
+                    Lot = CustomModule.NullOK(DGV.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);
                     if (Operators.CompareString(Lot, "", false) != 0)
                     {
                         // The lot name is accepted only if a stored batch holds it for this row's
                         // item and location. Change either cell afterwards and the lot is not
                         // checked again until Lot Number is edited.
                         DataTable dtLot = CustomModule.GetTable("ame_sys_lot T1 INNER JOIN ame_sl_ic_batch T2 ON T1.int_lotid = T2.int_lotid", "T1.int_lotid, T1.var_name", null, new object[] { "T1.var_name", "=", Lot, "AND", "T2.var_locid", "=",
-                        CustomModule.NullOK(RuntimeHelpers.GetObjectValue(DGV.Rows[e.RowIndex].Cells["Location Id"].Value)), "AND", "T2.var_itemid", "=",
-                        CustomModule.NullOK(RuntimeHelpers.GetObjectValue(DGV.Rows[e.RowIndex].Cells["Item Id"].Value)) }, null, null);
+                        CustomModule.NullOK(DGV.Rows[e.RowIndex].Cells["Location Id"].Value), "AND", "T2.var_itemid", "=",
+                        CustomModule.NullOK(DGV.Rows[e.RowIndex].Cells["Item Id"].Value) }, null, null);
                         if (dtLot.Rows.Count > 0)
                         {
                             // The first matching row wins. If several batches share the lot name,
@@ -335,12 +334,12 @@ namespace Lib3
                     var r = DGV.Rows[e.RowIndex];
                     // Sign stripping applies only when the batch number reads as 0 or does not
                     // parse (default 0). Rows with a nonzero batch keep the sign the user typed.
-                    if (CustomModule.ToDouble(RuntimeHelpers.GetObjectValue(r.Cells["Batch No"].Value), 0) == 0)
+                    if (CustomModule.ToDouble(r.Cells["Batch No"].Value, 0) == 0)
                     {
                         // The '-' is removed from the text before parsing, so -5 becomes 5. Every
                         // minus sign is dropped, not only a leading one.
-                        r.Cells["Quantity"].Value = CustomModule.ToDouble(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells["Quantity"].Value)).Replace("-", ""), P_DEC_QTY_FUN);
-                        r.Cells["Cost"].Value = CustomModule.ToDouble(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells["Cost"].Value)).Replace("-", ""), P_DEC_COST_FUN);
+                        r.Cells["Quantity"].Value = CustomModule.ToDouble(CustomModule.NullOK(r.Cells["Quantity"].Value).Replace("-", ""), P_DEC_QTY_FUN);
+                        r.Cells["Cost"].Value = CustomModule.ToDouble(CustomModule.NullOK(r.Cells["Cost"].Value).Replace("-", ""), P_DEC_COST_FUN);
                     }
                 }
             }

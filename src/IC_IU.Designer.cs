@@ -4,7 +4,6 @@ using CustomClass;
 using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Diagnostics;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace Lib3
@@ -302,8 +301,7 @@ namespace Lib3
 			[DebuggerNonUserCode]
 			public GridRowCollector(IC_IU.GridRowCollector other)
 			{
-				bool flag = other != null;
-				if (flag)
+				if (other != null)
 				{
 					this.B_ADD_TO_GRID = other.B_ADD_TO_GRID;
 					this._Me = other._Me;
@@ -311,11 +309,9 @@ namespace Lib3
 				}
 			}
 
-			[SpecialName]
 			public void AddRow(DataGridViewRow r)
 			{
-				bool flag = CustomModule.ToDouble(RuntimeHelpers.GetObjectValue(r.Cells["Line"].Value), 2) == 0.0;
-				if (flag)
+				if (CustomModule.ToDouble(r.Cells["Line"].Value, 2) == 0.0)
 				{
 					this.line = checked(this.line + 1);
 					r.Cells["Line"].Value = this.line;
@@ -324,23 +320,23 @@ namespace Lib3
 				{
 					this.B_ADD_TO_GRID,
 					checked(r.Index + 1),
-					RuntimeHelpers.GetObjectValue(r.Cells[0].Value),
-					RuntimeHelpers.GetObjectValue(r.Cells[2].Value),
-					RuntimeHelpers.GetObjectValue(r.Cells[3].Value),
-					RuntimeHelpers.GetObjectValue(r.Cells[4].Value),
-					RuntimeHelpers.GetObjectValue(r.Cells[5].Value),
-					RuntimeHelpers.GetObjectValue(r.Cells[6].Value),
-					CustomModule.ToDouble(RuntimeHelpers.GetObjectValue(r.Cells[7].Value), this._Me.P_DEC_QTY_FUN),
-					RuntimeHelpers.GetObjectValue(r.Cells[8].Value),
-					RuntimeHelpers.GetObjectValue(r.Cells[10].Value),
-					RuntimeHelpers.GetObjectValue(r.Cells[12].Value),
-					RuntimeHelpers.GetObjectValue(r.Cells[14].Value),
-					RuntimeHelpers.GetObjectValue(r.Cells[15].Value),
-					RuntimeHelpers.GetObjectValue(r.Cells["Line"].Value),
-					string.IsNullOrEmpty(CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells["Lot Number"].Value))) ? 0.0 : CustomModule.ToDouble(RuntimeHelpers.GetObjectValue(r.Cells["Lot"].Value), 0),
-					CustomModule.NullOK(RuntimeHelpers.GetObjectValue(r.Cells[19].Value)),
-					CustomModule.ToDouble(RuntimeHelpers.GetObjectValue(r.Cells[20].Value), 0),
-					CustomModule.ToDouble(RuntimeHelpers.GetObjectValue(r.Cells[21].Value), 0)
+					r.Cells[0].Value,
+					r.Cells[2].Value,
+					r.Cells[3].Value,
+					r.Cells[4].Value,
+					r.Cells[5].Value,
+					r.Cells[6].Value,
+					CustomModule.ToDouble(r.Cells[7].Value, this._Me.P_DEC_QTY_FUN),
+					r.Cells[8].Value,
+					r.Cells[10].Value,
+					r.Cells[12].Value,
+					r.Cells[14].Value,
+					r.Cells[15].Value,
+					r.Cells["Line"].Value,
+					string.IsNullOrEmpty(CustomModule.NullOK(r.Cells["Lot Number"].Value)) ? 0.0 : CustomModule.ToDouble(r.Cells["Lot"].Value, 0),
+					CustomModule.NullOK(r.Cells[19].Value),
+					CustomModule.ToDouble(r.Cells[20].Value, 0),
+					CustomModule.ToDouble(r.Cells[21].Value, 0)
 				});
 			}
 
