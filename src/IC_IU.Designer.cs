@@ -303,8 +303,8 @@ namespace Lib3
 			{
 				if (other != null)
 				{
-					this.B_ADD_TO_GRID = other.B_ADD_TO_GRID;
-					this._Me = other._Me;
+					this.Id = other.Id;
+					this.Owner = other.Owner;
 					this.line = other.line;
 				}
 			}
@@ -316,9 +316,9 @@ namespace Lib3
 					this.line = checked(this.line + 1);
 					r.Cells["Line"].Value = this.line;
 				}
-				this._Me.Ds.Tables[0].Rows.Add(new object[]
+				this.Owner.Ds.Tables[0].Rows.Add(new object[]
 				{
-					this.B_ADD_TO_GRID,
+					this.Id,
 					checked(r.Index + 1),
 					r.Cells[0].Value,
 					r.Cells[2].Value,
@@ -326,7 +326,7 @@ namespace Lib3
 					r.Cells[4].Value,
 					r.Cells[5].Value,
 					r.Cells[6].Value,
-					CustomModule.ToDouble(r.Cells[7].Value, this._Me.P_DEC_QTY_FUN),
+					CustomModule.ToDouble(r.Cells[7].Value, this.Owner.P_DEC_QTY_FUN),
 					r.Cells[8].Value,
 					r.Cells[10].Value,
 					r.Cells[12].Value,
@@ -342,9 +342,9 @@ namespace Lib3
 
 			public int line;
 
-			public string B_ADD_TO_GRID;
+			public string Id;
 
-			public IC_IU _Me;
+			public IC_IU Owner;
 		}
 	}
 }

@@ -417,7 +417,7 @@ public void Click_View()
         public void Insert_Detail(string Id)
         {
             var Rows = DGV.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow && CustomModule.NullOK(r.Cells[0].Value) != "").ToList();
-            var C = new GridRowCollector { B_ADD_TO_GRID = Id, _Me = this, line = (int)Rows.Select(r => CustomModule.ToDouble(r.Cells["Line"].Value, 0)).DefaultIfEmpty().Max() };
+            var C = new GridRowCollector { Id = Id, Owner = this, line = (int)Rows.Select(r => CustomModule.ToDouble(r.Cells["Line"].Value, 0)).DefaultIfEmpty().Max() };
             Ds = new DataSet();
             DataTable T = Ds.Tables.Add();
             foreach (string N in "var_id,int_no,var_itemid,var_uomid,var_usage,var_locid,var_claid,int_batch,dbl_qty,var_accid,var_appitem,var_appacc,int_appbatch,var_apploc,int_line,int_lotid,var_rem,int_job,int_task".Split(','))
