@@ -44,9 +44,9 @@ namespace Lib3
                             // calls assume those positions are present.
                             var listItemPrice = MyDefUomAndPrice(Conversions.ToString(dtrow.Cells["Item Id"].Value), "");
                             dtrow.Cells["Uom Id"].Value = listItemPrice[0];
-                            var ary = BatchLoc(Conversions.ToString(dtrow.Cells["Item Id"].Value));
-                            dtrow.Cells["Batch No"].Value = ary[0];
-                            dtrow.Cells["Location Id"].Value = ary[1];
+                            var batchLoc = BatchLoc(Conversions.ToString(dtrow.Cells["Item Id"].Value));
+                            dtrow.Cells["Batch No"].Value = batchLoc[0];
+                            dtrow.Cells["Location Id"].Value = batchLoc[1];
                             // The first row has no row above it, so its class falls back to the
                             // header class box. Later rows inherit the class of the row directly
                             // above.
@@ -59,19 +59,19 @@ namespace Lib3
                             }
                             else
                             {
-                                var dtrower = DGV.Rows[DGV.CurrentCell.RowIndex - 1];
+                                var dtrowAbove = DGV.Rows[DGV.CurrentCell.RowIndex - 1];
                                 if (Operators.CompareString(CustomModule.NullOK(dtrow.Cells["Class Id"].Value), "", false) == 0)
-                                    dtrow.Cells["Class Id"].Value = dtrower.Cells["Class Id"].Value;
+                                    dtrow.Cells["Class Id"].Value = dtrowAbove.Cells["Class Id"].Value;
                                 // Finds the last saved-style row whose column 6 is empty. Its
                                 // location is copied down only when this row has no location and
                                 // no batch of its own.
-                                var RW = (from r in DGV.Rows.Cast<DataGridViewRow>()
+                                var lastNoBatch = (from r in DGV.Rows.Cast<DataGridViewRow>()
                                           where !r.IsNewRow && Operators.CompareString(CustomModule.NullOK(r.Cells[6].Value), "", false) == 0
                                           select r).LastOrDefault();
                                 // The copy needs both location and batch empty, so a location
                                 // taken from BatchLoc is kept.
-                                if (Operators.CompareString(CustomModule.NullOK(dtrow.Cells["Location Id"].Value), "", false) == 0 && Operators.CompareString(CustomModule.NullOK(dtrow.Cells["Batch No"].Value), "", false) == 0 && !Information.IsNothing(RW))
-                                    dtrow.Cells["Location Id"].Value = RW.Cells["Location Id"].Value;
+                                if (Operators.CompareString(CustomModule.NullOK(dtrow.Cells["Location Id"].Value), "", false) == 0 && Operators.CompareString(CustomModule.NullOK(dtrow.Cells["Batch No"].Value), "", false) == 0 && !Information.IsNothing(lastNoBatch))
+                                    dtrow.Cells["Location Id"].Value = lastNoBatch.Cells["Location Id"].Value;
                             }
 
                             SHOW.Close();
