@@ -124,17 +124,15 @@ namespace Lib3
 
         public void DGV_KeyDown(object sender, global::System.Windows.Forms.KeyEventArgs e)
         {
-            Keys kc = e.KeyCode;
             // F5 runs the same action as clicking the grid button.
-            if (kc == Keys.F5)
+            if (e.KeyCode == Keys.F5)
             {
                 BTN_GRID.PerformClick();
             }
 
-            else if (kc == Keys.Return)
+            else if (e.KeyCode == Keys.Return)
             {
-                string TX = C_TYPE.Text.Trim();
-                if (Operators.CompareString(TX, "inventory adjustment", false) == 0)
+                if (Operators.CompareString(C_TYPE.Text.Trim(), "inventory adjustment", false) == 0)
                 {
                     // On Enter in column 7 or 8, and only for the inventory adjustment type, focus
                     // jumps to the first cell of the last row, which starts the next entry.
@@ -158,8 +156,7 @@ namespace Lib3
                 // Stock on hand is reloaded on every cell entry, for the row's location, item and
                 // unit as they stand. Empty cells are passed as empty strings.
                 CustomModule.MyLoadQOH(Loc, Item, Uom, T_LOC, T_LOC_ALL, T_QOH, T_QOH_ALL);
-                int D = e.ColumnIndex;
-                if (D == 3)
+                if (e.ColumnIndex == 3)
                 {
                     // Column 3 is editable, and shows the lookup button, only while column 6 is
                     // empty. Once column 6 has a value, column 3 is locked.
@@ -294,11 +291,10 @@ namespace Lib3
         {
             if (e.ColumnIndex != -1 && e.RowIndex != -1)
             {
-                string Lot;
                 var NameCol = DGV.Columns[e.ColumnIndex].Name;
                 if (Operators.CompareString(NameCol, "Lot Number", false) == 0)
                 {
-                    Lot = CustomModule.NullOK(DGV.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);
+                    string Lot = CustomModule.NullOK(DGV.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);
                     if (Operators.CompareString(Lot, "", false) != 0)
                     {
                         // The lot name is accepted only if a stored batch holds it for this row's

@@ -103,7 +103,7 @@ namespace Lib3
 
 		public void DGV_CellContentClick(object sender, System.Windows.Forms.DataGridViewCellEventArgs e)
 		{
-			if (new int[] { 11 }.Contains(e.ColumnIndex))
+			if (e.ColumnIndex == 11)
 				DGV.EndEdit();
 		}
 

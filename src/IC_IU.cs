@@ -140,7 +140,7 @@ public void Click_Post()
                             string A_NEG = Conversions.ToString(CustomModule.GetFunction("AME_FUN_ITEM_NEG", new object[] { "P1", "IC-IU", "P2", T_ID.Text.Trim(), "P3", "USAGE_SAVE_POST" }));
                             if (Operators.CompareString(A_NEG, "", false) != 0)
                             {
-                                val = A_NEG.Split(Conversions.ToChar(";"));
+                                val = A_NEG.Split(';');
                                 if (Operators.CompareString(val[1], "0", false) == 0)
                                 {
                                     Interaction.MsgBox(val[0], MsgBoxStyle.Exclamation, CustomModule.AppMsg);
